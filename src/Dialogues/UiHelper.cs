@@ -1,0 +1,16 @@
+using DG.Tweening;
+using TMPro;
+using UnityEngine;
+
+public enum TextErrorCode {NumberPartsNotCorrect, NotEveryTextPartHasAnIdentifier }
+
+namespace Dialogues
+{
+    public static class Generation
+    {
+        /// <summary>
+        /// Shared mutable counter, starting at 0.
+        /// </summary>
+        public static int GenerationNumber = 0;
+    }
+}
