@@ -64,6 +64,14 @@ public class CharacterStatChanger : MonoBehaviour
         _initialSize = characterMovement.objectToScale.transform.localScale.x;
         
         _currentSkillPoints = 0;
+
+        // The wall reports seen while the player is outside its trigger.
+        detectionWall.OnIsSeen.AddListener(SetPlayerIsSeen);
+    }
+
+    private void SetPlayerIsSeen(bool seen)
+    {
+        _playerIsSeen = seen;
     }
 
     public bool SetSpeed(int value)

@@ -10,8 +10,8 @@ using Debug = UnityEngine.Debug;
 /// </summary>
 public class DeleteFile : MonoBehaviour
 {
-    [SerializeField] private string directoryName = "DontYouDare";
-    [SerializeField] private string fileName = "simulation.exe";
+    [SerializeField] protected string directoryName = "DontYouDare";
+    [SerializeField] protected string fileName = "simulation.exe";
     [SerializeField] private UnityEvent targetFileDeleted = new ();
 
     private FileSystemWatcher _textFileWatcher;
@@ -38,7 +38,7 @@ public class DeleteFile : MonoBehaviour
         }
     }
 
-    private string CreateFile()
+    protected virtual string CreateFile()
     {
         var dirPath = Directory.GetCurrentDirectory() + Path.DirectorySeparatorChar + directoryName;
         var file = dirPath + Path.DirectorySeparatorChar + fileName;
@@ -50,7 +50,7 @@ public class DeleteFile : MonoBehaviour
         File.Create(file).Close();
         return file;
     }
-    private void DeleteDir()
+    protected virtual void DeleteDir()
     {
         string dirPath = Path.GetDirectoryName(_path);
         

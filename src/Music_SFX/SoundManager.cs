@@ -55,7 +55,7 @@ namespace Music_SFX
 
         private void SubToEvents()
         {
-            var textBubble = FindFirstObjectByType<Dialogues.TextBubble>();
+            var textBubble = FindFirstObjectByType<TextBubble>();
             if (!textBubble.IsUnityNull())
             {
                 textBubble.onTextBoxChanged.AddListener(PlayTextBubbleSound);

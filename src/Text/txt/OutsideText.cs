@@ -268,10 +268,10 @@ namespace Text.txt
 
         private string CreateTextFile()
         {
-            Directory.CreateDirectory(Directory.GetCurrentDirectory() + "\\Texts");
-            // Uses backslash separators, so the path is Windows style, matching the use of
-            // notepad.exe.
-            var path = Directory.GetCurrentDirectory() + "\\Texts\\" + _fileNameIndex++ + ".txt";
+            var directory = Directory.GetCurrentDirectory() + Path.DirectorySeparatorChar + "Texts";
+            Directory.CreateDirectory(directory);
+            // Uses the separator of the system the game runs on, as DeleteFile does.
+            var path = directory + Path.DirectorySeparatorChar + _fileNameIndex++ + ".txt";
 
             var stream = File.Create(path);
             stream.Close();
