@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using FMODUnity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -40,9 +41,18 @@ public abstract class EngineTest : IDisposable
 
     protected static void Scene(Action build)
     {
-        StandIn.AddScene("Test" + SceneManager.GetActiveScene().buildIndex, build);
-        SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex + 1);
+        StandIn.AddScene("Test", build);
+        SceneManager.LoadScene("Test");
     }
+
+    protected static float Parameter(string name)
+    {
+        RuntimeManager.StudioSystem.getParameterByName(name, out float value);
+        return value;
+    }
+
+    protected static T Asset<T>(params (string Field, object Value)[] fields) where T : ScriptableObject =>
+        StandIn.Set(ScriptableObject.CreateInstance<T>(), fields);
 
     protected static void Frames(int count)
     {
