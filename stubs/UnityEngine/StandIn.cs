@@ -576,7 +576,8 @@ namespace UnityEngine
                 return;
             }
             routine.Wait = routine.Body.Current;
-            routine.Frame = _frameCount;
+            // Between frames counts as the end of the last one, so the next frame resumes it.
+            routine.Frame = _inFrame ? _frameCount : _frameCount - 1;
             routine.ResumeAt = routine.Wait is WaitForSeconds wait ? Now + wait.Seconds : Now;
         }
 
