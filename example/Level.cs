@@ -43,7 +43,7 @@ public static class Level
     }
 
     /// <summary>The main camera, the SoundManager and the MusicManager every level has.</summary>
-    public static void Basics()
+    public static void Basics(bool isMainMenu = false)
     {
         var camera = new GameObject("Main Camera") { tag = "MainCamera" };
         camera.AddComponent<Camera>();
@@ -52,7 +52,8 @@ public static class Level
             ("jumpSFX", Sound("event:/SFX/Jump")), ("landSFX", Sound("event:/SFX/Land")),
             ("textBubbleAppearSound", Sound("event:/UI/BubbleAppear")), ("textBubbleDisappearSound", Sound("event:/UI/BubbleDisappear")),
             ("shieldDissolveSound", Sound("event:/SFX/ShieldDissolve")), ("shieldResAlfSound", Sound("event:/SFX/ShieldRestore")));
-        StandIn.Set(new GameObject("MusicManager").AddComponent<MusicManager>(), ("musicEvent", Sound("event:/Music/Level")));
+        StandIn.Set(new GameObject("MusicManager").AddComponent<MusicManager>(), ("musicEvent", Sound("event:/Music/Level")),
+            ("isMainMenu", isMainMenu));
     }
 
     /// <summary>The robot: a Player-tagged box with its mesh, module canvas and ground check.</summary>
