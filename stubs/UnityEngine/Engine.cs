@@ -206,7 +206,8 @@ namespace UnityEngine
         public float aspect => (float)Screen.width / Screen.height;
         public RenderTexture targetTexture { get; set; }
 
-        public void Render() { }
+        /// <summary>Draws nothing; a target texture is made ready, as rendering into it would.</summary>
+        public void Render() => targetTexture?.Create();
 
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
@@ -246,6 +247,7 @@ namespace UnityEngine
         public int width { get; set; }
         public int height { get; set; }
         public bool IsCreated() => _created;
+        public bool Create() => _created = true;
         public void Release() => _created = false;
     }
 
