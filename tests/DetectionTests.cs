@@ -9,13 +9,11 @@ public class DetectionTests : EngineTest
 {
     private NewCharacterController _robot;
 
-    private void RobotOnFloor(System.Action more)
+    private void RobotScene(System.Action more)
     {
         Scene(() =>
         {
-            Level.Basics();
-            Level.Box("Floor", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f));
-            _robot = Level.Robot(new Vector3(0f, 1f, 0f));
+            _robot = RobotOnFloor(new Vector3(0f, 1f, 0f));
             more();
         });
     }
@@ -34,7 +32,7 @@ public class DetectionTests : EngineTest
         All_Detect icon = null;
         EyeSubs eye = null;
         var (seen, notSeen) = (new Sprite(), new Sprite());
-        RobotOnFloor(() =>
+        RobotScene(() =>
         {
             wall = Level.Box("Wall", new Vector3(8f, 1f, 0f), new Vector3(3f, 3f, 3f), true).AddComponent<DetectionWall>();
             Image display = Picture("Icon");
@@ -68,7 +66,7 @@ public class DetectionTests : EngineTest
     public void EyeTurnsOnlyTowardTargetsWithinMaxAngleOfItsRest()
     {
         EyeSubs eye = null;
-        RobotOnFloor(() =>
+        RobotScene(() =>
         {
             var wall = Level.Box("Wall", new Vector3(20f, 1f, 0f), new Vector3(3f, 3f, 3f), true).AddComponent<DetectionWall>();
             eye = new GameObject("Eye").AddComponent<EyeSubs>();
@@ -84,7 +82,7 @@ public class DetectionTests : EngineTest
     {
         Image black = null;
         CanBeSeen canBeSeen = null;
-        RobotOnFloor(() =>
+        RobotScene(() =>
         {
             black = Picture("Black");
             var eyeFade = StandIn.Set(new GameObject("GameOver").AddComponent<EyeFade>(), ("blackFadeImage", black),
@@ -106,7 +104,7 @@ public class DetectionTests : EngineTest
         VisionRays rays = null;
         Vignette vignette = null;
         GameObject cone = null;
-        RobotOnFloor(() =>
+        RobotScene(() =>
         {
             var volume = new GameObject("Volume").AddComponent<Volume>();
             volume.profile = ScriptableObject.CreateInstance<VolumeProfile>();
@@ -143,7 +141,7 @@ public class DetectionTests : EngineTest
         Image black = null;
         RectTransform eye = null;
         EyeFade eyeFade = null;
-        RobotOnFloor(() =>
+        RobotScene(() =>
         {
             black = Picture("Black");
             eye = (RectTransform)Picture("Eye").transform;

@@ -45,6 +45,16 @@ public abstract class EngineTest : IDisposable
         SceneManager.LoadScene("Test");
     }
 
+    protected static void Floor() => Level.Box("Floor", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f));
+
+    /// <summary>The level's camera, sound and music, a floor and the robot, for a scene builder.</summary>
+    protected static NewCharacterController RobotOnFloor(Vector3 position)
+    {
+        Level.Basics();
+        Floor();
+        return Level.Robot(position);
+    }
+
     protected static float Parameter(string name)
     {
         RuntimeManager.StudioSystem.getParameterByName(name, out float value);

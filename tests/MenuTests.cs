@@ -189,10 +189,8 @@ public class MenuTests : EngineTest
         Transform canvas = null;
         Scene(() =>
         {
-            Level.Basics();
+            robot = RobotOnFloor(new Vector3(-6f, 1f, 0f));
             Camera.main.transform.position = new Vector3(0f, 1f, -10f);
-            Level.Box("Floor", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f));
-            robot = Level.Robot(new Vector3(-6f, 1f, 0f));
             canvas = new GameObject("Canvas").AddComponent<Canvas>().transform;
             var prefab = StandIn.Prefab(new GameObject("PopUp"));
             prefab.AddComponent<RectTransform>();

@@ -84,9 +84,7 @@ public class PuzzleTests : EngineTest
         NewCharacterController robot = null;
         Scene(() =>
         {
-            Level.Basics();
-            Level.Box("Floor", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f));
-            robot = Level.Robot(new Vector3(-5f, 1f, 0f));
+            robot = RobotOnFloor(new Vector3(-5f, 1f, 0f));
             path = Part<PathFollow>(new GameObject("Platform"), ("speed", 3f), ("points", new[] { Point(0f, 0f), Point(0f, 4f) }));
             Level.Box("Safety", new Vector3(0f, 1f, 0f), new Vector3(2f, 2f, 2f), true, path.transform).AddComponent<PlayerSaftey>();
         });
@@ -179,9 +177,7 @@ public class PuzzleTests : EngineTest
         Rigidbody box = null;
         Scene(() =>
         {
-            Level.Basics();
-            Level.Box("Floor", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f));
-            robot = Level.Robot(new Vector3(-6f, 1f, 0f));
+            robot = RobotOnFloor(new Vector3(-6f, 1f, 0f));
             GameObject crate = Level.Box("Crate", new Vector3(0f, 1f, 0f), new Vector3(4f, 2f, 4f), true);
             (box = crate.AddComponent<Rigidbody>()).mass = 1000f;
             crate.AddComponent<BoxCollider>();

@@ -15,14 +15,12 @@ public class RobotTests : EngineTest
     private Rigidbody Body => _robot.GetComponent<Rigidbody>();
     private CharacterModuleHandler Modules => _robot.GetComponent<CharacterModuleHandler>();
 
-    private void RobotOnFloor(Action more = null)
+    private void RobotScene(Action more = null)
     {
         Level.Report = _told.Add;
         Scene(() =>
         {
-            Level.Basics();
-            Level.Box("Floor", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f));
-            _robot = Level.Robot(new Vector3(0f, 1f, 0f));
+            _robot = RobotOnFloor(new Vector3(0f, 1f, 0f));
             more?.Invoke();
         });
         Frames(3);
@@ -33,7 +31,7 @@ public class RobotTests : EngineTest
     [Fact]
     public void RobotWalksTurnsToTheMoveAndJumpsWithTheJumpModule()
     {
-        RobotOnFloor();
+        RobotScene();
         Assert.True(_robot.grounded);
         float fastest = 0f;
         StandIn.Press(KeyCode.D);
@@ -61,7 +59,7 @@ public class RobotTests : EngineTest
     [Fact]
     public void SpaceJumpsOnlyWithTheJumpModuleAndOncePerCooldown()
     {
-        RobotOnFloor();
+        RobotScene();
         Hold(KeyCode.Space, 1);
         Frames(10);
         Assert.Equal(1f, _robot.transform.position.y, 2);
@@ -79,7 +77,7 @@ public class RobotTests : EngineTest
     [Fact]
     public void WMovesAlongTheRobotsForward()
     {
-        RobotOnFloor();
+        RobotScene();
         _robot.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
         Hold(KeyCode.W, 30);
         Assert.True(_robot.transform.position.x > 1f);
@@ -89,7 +87,7 @@ public class RobotTests : EngineTest
     [Fact]
     public void GravityIsOffOnlyWhileStandingOnASlope()
     {
-        RobotOnFloor();
+        RobotScene();
         Assert.True(Body.useGravity);
         GameObject slope = Level.Box("Slope", new Vector3(0f, -0.4f, 0f), new Vector3(6f, 1f, 6f));
         slope.layer = Level.SlopeLayer;
@@ -101,7 +99,7 @@ public class RobotTests : EngineTest
     [Fact]
     public void QOpensAndClosesTheModuleCanvasWithItsEvents()
     {
-        RobotOnFloor();
+        RobotScene();
         Hold(KeyCode.Q, 1);
         Assert.True(_robot.canvas.activeSelf);
         Hold(KeyCode.Q, 1);
@@ -112,7 +110,7 @@ public class RobotTests : EngineTest
     [Fact]
     public void EInteractsWithTheTerminalInRangeOnlyWhileGrounded()
     {
-        RobotOnFloor(() => Level.Terminal(new Vector3(0f, 1f, 0f), "Password: ", _ => { }));
+        RobotScene(() => Level.Terminal(new Vector3(0f, 1f, 0f), "Password: ", _ => { }));
         _robot.transform.position = new Vector3(0f, 4f, 0f);
         _robot.GetComponent<InteractingObject>().SetInteractable(UnityEngine.Object.FindFirstObjectByType<PuzzleElements.Terminal_.Terminal>());
         Hold(KeyCode.E, 1);
@@ -125,7 +123,7 @@ public class RobotTests : EngineTest
     [Fact]
     public void ModulesSetTheRobotsStatsAndTheMusicAndRestoreThemWhenUnslotted()
     {
-        RobotOnFloor();
+        RobotScene();
         List<modEnum> slotted = null;
         Modules.OnModulesChanged += list => slotted = list;
         Module[] speed = Module(modEnum.Speed, 12f);
@@ -152,7 +150,7 @@ public class RobotTests : EngineTest
         CharMovement2 mover = null;
         Scene(() =>
         {
-            Level.Box("Floor", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f));
+            Floor();
             GameObject body = Level.Box("Mover", new Vector3(0f, 1f, 0f), new Vector3(1f, 2f, 1f));
             body.AddComponent<Rigidbody>();
             body.AddComponent<CollisionDataRetriever>();
@@ -190,7 +188,7 @@ public class RobotTests : EngineTest
         Scene(() =>
         {
             builds++;
-            Level.Box("Floor", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f));
+            Floor();
             GameObject body = Level.Box("Robot", new Vector3(0f, 1f, 0f), new Vector3(1f, 2f, 1f));
             body.tag = "Player";
             body.AddComponent<CollisionDataRetriever>();
@@ -242,6 +240,37 @@ public class RobotTests : EngineTest
         sliders[3].value = 0;
         Frames(1);
         Assert.Equal(2, builds);
+    }
+
+    [Fact]
+    public void CharacterMovementJumpsToItsHeightAndLowerWhenSpaceIsLetGo()
+    {
+        CharacterMovement movement = null;
+        Scene(() =>
+        {
+            Floor();
+            GameObject body = Level.Box("Robot", new Vector3(0f, 1f, 0f), new Vector3(1f, 2f, 1f));
+            body.AddComponent<CollisionDataRetriever>();
+            movement = body.AddComponent<CharacterMovement>();
+        });
+        float Peak(int held)
+        {
+            Frames(60);
+            float peak = 0f;
+            StandIn.Press(KeyCode.Space);
+            for (int i = 0; i < 60; i++)
+            {
+                StandIn.Frame();
+                if (i == held)
+                {
+                    StandIn.Release(KeyCode.Space);
+                }
+                peak = Math.Max(peak, movement.transform.position.y - 1f);
+            }
+            return peak;
+        }
+        Assert.InRange(Peak(60), 1.9f, 2.05f);
+        Assert.InRange(Peak(0), 0.9f, 1.05f);
     }
 
     [Fact]

@@ -25,9 +25,7 @@ public class TerminalTests : EngineTest
         global.OnExit += _ => _exits++;
         Scene(() =>
         {
-            Level.Basics();
-            Level.Box("Floor", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f));
-            _robot = Level.Robot(new Vector3(-6f, 1f, 0f));
+            _robot = RobotOnFloor(new Vector3(-6f, 1f, 0f));
             _text = Level.Terminal(new Vector3(0f, 1f, 0f), startText, onSave, global);
             more?.Invoke();
         });
@@ -121,9 +119,7 @@ public class TerminalTests : EngineTest
         }
         Scene(() =>
         {
-            Level.Basics();
-            Level.Box("Floor", new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f));
-            _robot = Level.Robot(new Vector3(0f, 1f, 0f));
+            _robot = RobotOnFloor(new Vector3(0f, 1f, 0f));
             GameObject terminal = Level.Box("FinalTrigger", new Vector3(0f, 1f, 0f), new Vector3(3f, 3f, 3f), true);
             var trigger = terminal.AddComponent<InteractableTrigger>();
             StandIn.Set(terminal.AddComponent<FinalTerminal>(), ("trigger", trigger),

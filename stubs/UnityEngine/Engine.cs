@@ -165,7 +165,7 @@ namespace UnityEngine
         public void SetColor(int id, Color value) => _properties[id] = value;
         public float GetFloat(string name) => Convert.ToSingle(_properties.GetValueOrDefault(Shader.PropertyToID(name), 0f));
         public int GetInteger(int id) => Convert.ToInt32(_properties.GetValueOrDefault(id, 0));
-        public Color GetColor(int id) => (Color)_properties.GetValueOrDefault(id, Color.black);
+        public Color GetColor(int id) => (Color)_properties.GetValueOrDefault(id, default(Color));
         public void EnableKeyword(string keyword) => _keywords.Add(keyword);
         public void DisableKeyword(string keyword) => _keywords.Remove(keyword);
         public bool IsKeywordEnabled(string keyword) => _keywords.Contains(keyword);
