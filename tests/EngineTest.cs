@@ -29,13 +29,16 @@ public abstract class EngineTest : IDisposable
         {
             Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + path);
         }
-        Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory("robot-").FullName);
+        Directory.SetCurrentDirectory(_scratch);
     }
+
+    private readonly string _scratch = Directory.CreateTempSubdirectory("robot-").FullName;
 
     public void Dispose()
     {
         var errors = StandIn.Errors.ToList();
         StandIn.Reset();
+        Directory.Delete(_scratch, true);
         Assert.Empty(errors);
     }
 

@@ -331,6 +331,9 @@ public class PuzzleTests : EngineTest
         loop.ResumePlaying();
         hum.getPaused(out paused);
         Assert.False(paused);
+        loop.PausePlaying();
+        hum.getPaused(out paused);
+        Assert.True(paused);
 
         Part<SoundEmitter>(new GameObject("Emitter"), ("fmodEvent", Level.Sound("event:/UI/Click"))).PlaySound();
         Assert.Equal(Camera.main.transform.position, StandIn.Sounds[^1].Position);
