@@ -309,12 +309,11 @@ namespace UnityEngine
 
         internal static void ActivationChanged(IEnumerable<GameObject> gameObjects, bool active)
         {
-            List<MonoBehaviour> behaviours = gameObjects.SelectMany(g => g._components).OfType<MonoBehaviour>().ToList();
             if (_awakeQueue != null)
             {
                 return;
             }
-            foreach (MonoBehaviour behaviour in behaviours)
+            foreach (MonoBehaviour behaviour in gameObjects.SelectMany(g => g._components).OfType<MonoBehaviour>().ToList())
             {
                 if (active && !behaviour._awoken)
                 {
