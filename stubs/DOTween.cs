@@ -90,6 +90,8 @@ namespace DG.Tweening
 
         internal static int Kill(object target) => Running.RemoveAll(t => t.Target == target);
 
+        internal void Kill() => Running.Remove(this);
+
         internal static void KillAll() => Running.Clear();
     }
 
@@ -188,34 +190,21 @@ namespace DG.Tweening
 
         private Tween _tween;
 
+        /// <summary>The same tweens the shortcuts make, held so they can be played both ways.</summary>
         private Tween Create()
         {
-            Action<float> setter;
+            _tween?.Kill();
             CanvasGroup group = GetComponent<CanvasGroup>();
-            Image image = GetComponent<Image>();
             TMP_Text text = GetComponent<TMP_Text>();
-            switch (animationType)
+            string typed = endValueString;
+            Tween tween = animationType switch
             {
-                case AnimationType.Fade when group != null:
-                    float startAlpha = group.alpha;
-                    setter = t => group.alpha = startAlpha + (endValueFloat - startAlpha) * t;
-                    break;
-                case AnimationType.Fade:
-                    Color startColor = image.color;
-                    setter = t => image.color = new Color(startColor.r, startColor.g, startColor.b, startColor.a + (endValueFloat - startColor.a) * t);
-                    break;
-                case AnimationType.Text:
-                    string typed = endValueString;
-                    setter = t => text.text = typed.Substring(0, (int)Math.Round(typed.Length * t));
-                    break;
-                default:
-                    Vector3 start = transform.position;
-                    Vector3 end = endValueV3;
-                    setter = t => transform.position = start + (end - start) * t;
-                    break;
-            }
-            Tween.Kill(this);
-            _tween = new Tweener(this, duration, setter).SetEase(easeType).SetLoops(loops).SetAutoKill(false);
+                AnimationType.Fade when group != null => group.DOFade(endValueFloat, duration),
+                AnimationType.Fade => GetComponent<Image>().DOFade(endValueFloat, duration),
+                AnimationType.Text => new Tweener(text, duration, t => text.text = typed.Substring(0, (int)Math.Round(typed.Length * t))),
+                _ => transform.DOMove(endValueV3, duration)
+            };
+            _tween = tween.SetEase(easeType).SetLoops(loops).SetAutoKill(false);
             _tween.Playing = false;
             return _tween;
         }
