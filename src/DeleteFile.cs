@@ -20,7 +20,9 @@ public class DeleteFile : MonoBehaviour
     [ContextMenu("TestOpenDir")]
     public void OpenDir()
     {
-        // Clears the previous run's folder before recreating it.
+        // Clears the previous run's folder before recreating it; the old watcher goes first so
+        // this clearing raises nothing.
+        _textFileWatcher?.Dispose();
         DeleteDir();
         _path = CreateFile();
         PrepareFileWatcher();

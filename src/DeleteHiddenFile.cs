@@ -21,6 +21,8 @@ public class DeleteHiddenFile : MonoBehaviour
     [ContextMenu("TestOpenDir")]
     public void OpenDir()
     {
+        // Disposed first so clearing the previous folder raises nothing.
+        _textFileWatcher?.Dispose();
         DeleteDir();
         _path = CreateFile();
         PrepareFileWatcher();

@@ -56,7 +56,7 @@ public class EyeSubs : MonoBehaviour
 
     public void CheckForChange()
     {
-        
+        _idleRound = false;
     }
 
     void Update()

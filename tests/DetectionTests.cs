@@ -58,6 +58,10 @@ public class DetectionTests : EngineTest
         _robot.transform.position = new Vector3(0f, 1f, 0f);
         Frames(2);
         Assert.Same(seen, icon.display.sprite);
+        Vector3 seenAt = _robot.transform.position - eye.transform.position;
+        _robot.transform.position = new Vector3(8f, 1f, 0f);
+        Frames(15);
+        Assert.InRange(Vector3.Angle(eye.transform.forward, seenAt), 0f, 0.1f);
         icon.OnDetect(true);
         Assert.Same(icon.detection, icon.canBeDetectedImage.sprite);
     }

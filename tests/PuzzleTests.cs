@@ -61,7 +61,10 @@ public class PuzzleTests : EngineTest
         Assert.Equal(new Vector3(1f, 0f, 0f), path.transform.position);
         path.ResetObject();
         Assert.Equal(points[0].position, path.transform.position);
-        Assert.Equal(new[] { "start", "end", "end", "start", "stop", "stop" }, _told);
+        path.MoveForwards();
+        Frames(5);
+        Assert.NotEqual(points[0].position, path.transform.position);
+        Assert.Equal(new[] { "start", "end", "end", "start", "stop", "stop", "start" }, _told);
     }
 
     [Fact]

@@ -140,6 +140,8 @@ public class TerminalTests : EngineTest
         };
         Assert.All(targets, target => Assert.True(File.Exists(target)));
         Assert.Equal(6, Directory.GetFiles(Path.Combine(here, "Trash")).Length);
+        Hold(KeyCode.E, 1);
+        Assert.False(FramesUntil(() => deleted.Count > 0, 30));
 
         Remove(Directory.GetFiles(Path.Combine(here, "Trash")).First(f => !f.EndsWith("/simulation.exe")));
         foreach (string target in targets)

@@ -209,6 +209,8 @@ namespace PuzzleElements.MovingObjects
         {
             StopObject();
             objectToMove.transform.position = points[0].position;
+            _currentlyMovingBackwards = true;
+            _currentTargetIndex = 0;
         }
 
         /// <summary>
