@@ -93,6 +93,11 @@ public class DeleteFile : MonoBehaviour
 
     }
 
+    private void OnDestroy()
+    {
+        _textFileWatcher?.Dispose();
+    }
+
     public void TestTesst()
     {
         Debug.Log("Ich wurde Deletet");

@@ -135,6 +135,11 @@ public class DeleteHiddenFile : MonoBehaviour
 
     }
 
+    private void OnDestroy()
+    {
+        _textFileWatcher?.Dispose();
+    }
+
     public void TestTesst()
     {
         Debug.Log("Ich wurde Deletet");

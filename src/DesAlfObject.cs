@@ -10,9 +10,8 @@ public class DesAlfObject : MonoBehaviour
 
     private void Start()
     {
-        // sharedMaterial is the asset material, so the state set here is shared by every renderer
-        // using it.
-        _mat = GetComponent<Renderer>().sharedMaterial;
+        // material is this renderer's own copy, so fields sharing the asset fade on their own.
+        _mat = GetComponent<Renderer>().material;
         _mat.SetFloat("_DesAlf_state", 1.1f);
     }
 

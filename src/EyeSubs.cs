@@ -73,9 +73,8 @@ public class EyeSubs : MonoBehaviour
         }
        else if (_idleRound)
         {
-            // This compares Euler angles as vectors, and the lerp eases in by a fraction of the
-            // rest of the turn each frame.
-            if (Vector3.Angle(baseTrans.eulerAngles, transform.rotation.eulerAngles) >=0.1f)
+            // The lerp eases in by a fraction of the rest of the turn each frame.
+            if (Quaternion.Angle(baseTrans, transform.rotation) >=0.1f)
             {
                 transform.rotation = Quaternion.Lerp(transform.rotation, baseTrans, Time.deltaTime*2);
             }           

@@ -116,6 +116,7 @@ public class NewCharacterController : MonoBehaviour
         if (grounded && !_prefGrounded)
         {
             GetComponentInChildren<PlayerSounds>().PlayLandSFX();
+            SoundManager.Instance.PlayLandSFX(transform.position);
         }
         ReadInput();
         SpeedControl();
@@ -253,8 +254,6 @@ public class NewCharacterController : MonoBehaviour
     {
         _readyToJump = true;
         _exitingSlope = false;
-        SoundManager.Instance.PlayLandSFX(transform.position);
-
     }
 
     private bool OnSlope()

@@ -19,17 +19,15 @@ public class PlayerSaftey : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        // Only a Player-tagged collider gets past here.
-        if (!other.CompareTag("Player"))
+        // Only a Player-tagged collider gets past here, or with checkForBox a PushBox too.
+        if (!other.CompareTag("Player") && !checkForBox)
         {
             return;
         }
 
-        // Once past the Player check, a PushBox tag check can only fail, so with checkForBox set
-        // nothing stops the platform.
         if (checkForBox)
         {
-            if (!other.CompareTag("PushBox"))
+            if (!other.CompareTag("PushBox") && !other.CompareTag("Player"))
             {
                 return;
             }
@@ -43,14 +41,14 @@ public class PlayerSaftey : MonoBehaviour
     
     private void OnTriggerExit(Collider other)
     {
-        if (!other.CompareTag("Player"))
+        if (!other.CompareTag("Player") && !checkForBox)
         {
             return;
         }
         
         if (checkForBox)
         {
-            if (!other.CompareTag("PushBox"))
+            if (!other.CompareTag("PushBox") && !other.CompareTag("Player"))
             {
                 return;
             }

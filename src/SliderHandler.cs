@@ -24,7 +24,7 @@ public class SliderHandler : MonoBehaviour
 
     private readonly float _centerAnchorX = 0.5f;
 
-    private void Awake()
+    private void OnEnable()
     {
         // Only middle sliders listen for value changes to redraw their fill.
         _slider = GetComponent<Slider>();
@@ -43,8 +43,7 @@ public class SliderHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// The listener is added in Awake but removed on every disable, so a re-enabled middle slider
-    /// no longer updates its fill.
+    /// The listener is added on every enable and removed on every disable.
     /// </summary>
     private void OnDisable()
     {

@@ -98,6 +98,8 @@ public class VignetteChanger : MonoBehaviour
         {
             return;
         }
+        // A fade still running toward the other state stops, so only the new one writes.
+        StopAllCoroutines();
         if (seen)
         {
             StartCoroutine(LerpColor(hiddenColor, seenColor));

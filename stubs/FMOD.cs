@@ -54,6 +54,13 @@ namespace FMOD.Studio
             return RESULT.OK;
         }
 
+        /// <summary>Valid while this run's system holds it; the host's reset ends the system.</summary>
+        public bool isValid()
+        {
+            State state = _state;
+            return state != null && StandIn.Sounds.Exists(s => s._state == state);
+        }
+
         public RESULT start() => With(s => s.Playback = PLAYBACK_STATE.PLAYING);
         public RESULT stop(STOP_MODE mode) => With(s => s.Playback = PLAYBACK_STATE.STOPPED);
         public RESULT setPaused(bool paused) => With(s => s.Paused = paused);

@@ -40,7 +40,7 @@ public class DetectionTests : EngineTest
             icon = StandIn.Set(display.gameObject.AddComponent<All_Detect>(), ("detects", new System.Collections.Generic.List<DetectionWall> { wall }));
             (icon.SeenSprite, icon.NotSeenSprite) = (seen, notSeen);
             eye = new GameObject("Eye").AddComponent<EyeSubs>();
-            eye.transform.SetPositionAndRotation(new Vector3(0f, 3f, -6f), Quaternion.Euler(0f, 10f, 0f));
+            eye.transform.position = new Vector3(0f, 3f, -6f);
             (eye.lookers, eye.lookAt, eye.timeUntilReset) = (new System.Collections.Generic.List<DetectionWall> { wall }, _robot.gameObject, 0.5f);
         });
         Frames(2);
@@ -53,7 +53,7 @@ public class DetectionTests : EngineTest
         Frames(1);
         Assert.Same(notSeen, icon.display.sprite);
         Frames(240);
-        Assert.InRange(Vector3.Angle(eye.transform.forward, Quaternion.Euler(0f, 10f, 0f) * Vector3.forward), 0f, 1f);
+        Assert.InRange(Vector3.Angle(eye.transform.forward, Vector3.forward), 0f, 1f);
 
         _robot.transform.position = new Vector3(0f, 1f, 0f);
         Frames(2);

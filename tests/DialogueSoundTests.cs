@@ -6,6 +6,7 @@ using FMOD.Studio;
 using Music_SFX;
 using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class DialogueSoundTests : EngineTest
@@ -158,6 +159,8 @@ public class DialogueSoundTests : EngineTest
         Assert.Equal(1f, Parameter("applicationUnfocused"));
         StandIn.Focus(true);
         Assert.Equal(0f, Parameter("applicationUnfocused"));
+        StandIn.AddScene("Level", () => Level.Basics());
+        SceneManager.LoadScene("Level");
         MusicManager.Instance.StopMusic();
         music.getPlaybackState(out state);
         Assert.Equal(PLAYBACK_STATE.STOPPED, state);

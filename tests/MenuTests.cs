@@ -155,7 +155,7 @@ public class MenuTests : EngineTest
     {
         MenuLevel(true);
         var material = Resources.Load<Material>("TubeTV/TubeTVEffectMat");
-        Assert.Equal(40, material.GetInteger(Shader.PropertyToID("_NumberOfScanningLines")));
+        Assert.Equal(40f, material.GetFloat("_NumberOfScanningLines"));
         Assert.Equal(6f, material.GetFloat("_ScanningLineIntensity"));
         Assert.True(material.GetColor(Shader.PropertyToID("_OverlayColor")) == new Color(180f / 255f, 240f / 255f, 206f / 255f, 1f / 255f));
         Assert.True(material.IsKeywordEnabled("_ENABLED") && Object.FindObjectsOfType<Transform>().Any(t => t.name == "Volume"));

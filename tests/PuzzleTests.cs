@@ -89,7 +89,7 @@ public class PuzzleTests : EngineTest
         {
             robot = RobotOnFloor(new Vector3(-5f, 1f, 0f));
             path = Part<PathFollow>(new GameObject("Platform"), ("speed", 3f), ("points", new[] { Point(0f, 0f), Point(0f, 4f) }));
-            Level.Box("Safety", new Vector3(0f, 1f, 0f), new Vector3(2f, 2f, 2f), true, path.transform).AddComponent<PlayerSaftey>();
+            Part<PlayerSaftey>(Level.Box("Safety", new Vector3(0f, 1f, 0f), new Vector3(2f, 2f, 2f), true, path.transform), ("checkForBox", true));
         });
         Frames(2);
         robot.transform.position = new Vector3(0f, 1f, 0f);
@@ -98,12 +98,19 @@ public class PuzzleTests : EngineTest
         robot.transform.position = new Vector3(-5f, 1f, 0f);
         Frames(2);
         Assert.Equal(3f, path.Speed);
+        GameObject crate = Level.Box("Crate", new Vector3(0f, 1f, 0f), Vector3.one);
+        crate.tag = "PushBox";
+        crate.AddComponent<Rigidbody>();
+        Frames(2);
+        Assert.Equal(0f, path.Speed);
     }
 
     [Fact]
     public void PathGizmoIsDrawnOnlyInEditMode()
     {
-        var path = Part<PathFollow>(new GameObject("Platform"), ("points", new[] { Point(0f, 0f), Point(1f, 0f), Point(1f, 1f) }));
+        var points = new[] { Point(0f, 0f), Point(1f, 0f), Point(1f, 1f) };
+        Assert.Equal(new[] { 0f, 0f, 1f }, System.Array.ConvertAll(points.GetPositions(false, false), p => p.y));
+        var path = Part<PathFollow>(new GameObject("Platform"), ("points", points));
         path.SendMessage("OnDrawGizmos");
         Assert.Null(StandIn.GizmoLines);
         StandIn.IsPlaying = false;
@@ -306,10 +313,11 @@ public class PuzzleTests : EngineTest
         Assert.Equal(0f, grid.GetFloat("_IsOn"));
 
         GameObject shield = Level.Box("Field", Vector3.zero, Vector3.one);
-        var material = shield.AddComponent<Renderer>().sharedMaterial = new Material();
+        shield.AddComponent<Renderer>().sharedMaterial = new Material();
         var field = shield.AddComponent<DesAlfObject>();
         field.dissolveTime = 0.5f;
         Frames(1);
+        Material material = shield.GetComponent<Renderer>().sharedMaterial;
         shield.GetComponent<Collider>().enabled = false;
         field.StartResAlf();
         Assert.True(shield.GetComponent<Collider>().enabled);
@@ -337,6 +345,10 @@ public class PuzzleTests : EngineTest
         loop.PausePlaying();
         hum.getPaused(out paused);
         Assert.True(paused);
+        Object.Destroy(loop.gameObject);
+        Frames(1);
+        hum.getPlaybackState(out PLAYBACK_STATE state);
+        Assert.Equal(PLAYBACK_STATE.STOPPED, state);
 
         Part<SoundEmitter>(new GameObject("Emitter"), ("fmodEvent", Level.Sound("event:/UI/Click"))).PlaySound();
         Assert.Equal(Camera.main.transform.position, StandIn.Sounds[^1].Position);

@@ -54,6 +54,8 @@ public class RobotTests : EngineTest
         Assert.True(_robot.transform.position.y > 1.8f);
         Assert.True(animator.GetBool("Jumping") && animator.GetBool("IsInAir"));
         Assert.InRange(Vector3.Distance(takeOff, StandIn.Sounds.Single(s => s.Path == "event:/SFX/Jump").Position), 0f, 0.2f);
+        Assert.True(FramesUntil(() => _robot.grounded));
+        Assert.InRange(StandIn.Sounds.Single(s => s.Path == "event:/SFX/Land").Position.y, 1f, 1.2f);
     }
 
     [Fact]
@@ -298,6 +300,10 @@ public class RobotTests : EngineTest
         Assert.Equal((0.5f, 0.5f), (slider.fillRect.anchorMin.x, slider.fillRect.anchorMax.x));
         slider.value = 2f;
         Assert.Equal((0.5f, 1f), (slider.fillRect.anchorMin.x, slider.fillRect.anchorMax.x));
+        slider.gameObject.SetActive(false);
+        slider.gameObject.SetActive(true);
+        slider.value = -2f;
+        Assert.Equal((0f, 0.5f), (slider.fillRect.anchorMin.x, slider.fillRect.anchorMax.x));
 
         slider.SendMessage("SetAllPointsToNotEnoughPoints");
         Assert.All(points, p => Assert.True(p.color == Color.red));

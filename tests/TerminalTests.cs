@@ -42,7 +42,7 @@ public class TerminalTests : EngineTest
     [Fact]
     public void TerminalOpensItsTextFileAndAListedPasswordDissolvesTheField()
     {
-        DesAlfObject field = null;
+        DesAlfObject field = null, other = null;
         var material = new Material();
         TerminalScene("Enter password: ", variables => field.GetComponent<DisableForceFieldFromTerminal>().DisableObject(variables), () =>
         {
@@ -51,6 +51,9 @@ public class TerminalTests : EngineTest
             field = shield.AddComponent<DesAlfObject>();
             field.dissolveTime = 1f;
             StandIn.Set(shield.AddComponent<DisableForceFieldFromTerminal>(), ("desAlfObject", field), ("password", new[] { "Open", "Sesame" }));
+            GameObject twin = Level.Box("Twin", new Vector3(12f, 1.5f, 0f), Vector3.one);
+            twin.AddComponent<Renderer>().sharedMaterial = material;
+            other = twin.AddComponent<DesAlfObject>();
         });
         _robot.transform.position = new Vector3(0f, 1f, 0f);
         Frames(2);
@@ -59,13 +62,13 @@ public class TerminalTests : EngineTest
         Assert.Equal(new Vector3(0f, 1f, 0f), StandIn.Sounds.Single(s => s.Path == "event:/SFX/Terminal").Position);
         Assert.True(FramesUntil(() => _exits == 1));
 
-        Save("Enter password: Sesame");
+        Save("Enter password: Open\nEnter Password: Sesame");
         Assert.Equal("sesame", _saved[0].Single()["enter password"]);
         Assert.False(field.GetComponent<Collider>().enabled);
         Frames(30);
-        Assert.InRange(material.GetFloat("_DesAlf_state"), 0.4f, 0.6f);
+        Assert.InRange(field.GetComponent<Renderer>().sharedMaterial.GetFloat("_DesAlf_state"), 0.4f, 0.6f);
         Frames(40);
-        Assert.Equal(-0.1f, material.GetFloat("_DesAlf_state"));
+        Assert.Equal((-0.1f, 1.1f), (field.GetComponent<Renderer>().sharedMaterial.GetFloat("_DesAlf_state"), other.GetComponent<Renderer>().sharedMaterial.GetFloat("_DesAlf_state")));
         Assert.Contains(StandIn.Sounds, s => s.Path == "event:/SFX/ShieldDissolve");
     }
 

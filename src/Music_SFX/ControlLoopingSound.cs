@@ -36,7 +36,8 @@ namespace Music_SFX
 
         private void OnDestroy()
         {
-            // release lets FMOD free the instance once it stops; it is not stopped here.
+            // release lets FMOD free the instance once it stops, so it is stopped first.
+            _instance.stop(STOP_MODE.IMMEDIATE);
             _instance.release();
         }
     }

@@ -27,11 +27,13 @@ namespace Music_SFX
         private void Awake()
         {
             // Only the first manager creates the FMOD instance; later ones stop at the next check
-            // and never touch parameters or subscriptions.
+            // and never touch parameters or subscriptions. A manager in a newly loaded scene takes
+            // over the instance still running from the scene before.
             if (Instance == null)
             {
                 Instance = this;
-                _musicInstance = RuntimeManager.CreateInstance(musicEvent);
+                if (!_musicInstance.isValid())
+                    _musicInstance = RuntimeManager.CreateInstance(musicEvent);
             }
             if(Instance != this) return;
 

@@ -75,11 +75,11 @@ namespace PuzzleElements
                 returnArray[arrayLength - 1] = transforms[0].position;
             }
             // Else we don't need the first and last but instead the preLast and last index of the input transform.
-            else
+            // A single transform has no preLast, so it stays as the one point.
+            else if (arrayLength > 1)
             {
-                // Since we already moved one step forward in the main loop, we need to pass using '-1'.
-                returnArray[arrayLength - 2] = transforms[transformIndex-1].position;
-                returnArray[arrayLength - 1] = transforms[transformIndex].position;
+                returnArray[arrayLength - 2] = transforms[^2].position;
+                returnArray[arrayLength - 1] = transforms[^1].position;
             }
 
             return returnArray;

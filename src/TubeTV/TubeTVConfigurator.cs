@@ -95,9 +95,8 @@ namespace TubeTV
 
         public static void ChangeScanningLineNumberTo(int number)
         {
-            // SetInteger writes to the same property ID that ApplyDefaultValues sets with
-            // SetFloat.
-            _tubeTVMaterial.SetInteger(NumberOfScanningLinesID, number);
+            // Written as a float, the same property type that ApplyDefaultValues sets.
+            _tubeTVMaterial.SetFloat(NumberOfScanningLinesID, number);
         }
 
         public static void ChangeScanningLineIntensityTo(float intensity)
@@ -115,10 +114,11 @@ namespace TubeTV
 
         /// <summary>
         /// Restoring defaults on destroy keeps runtime changes from staying in the material asset.
+        /// Only the active instance restores them, so a second configurator leaves them alone.
         /// </summary>
         private void OnDestroy()
         {
-            if (resetBackToDefaultValuesAtTheEnd)
+            if (resetBackToDefaultValuesAtTheEnd && Instance == this)
             {
                 ApplyDefaultValues();
             }

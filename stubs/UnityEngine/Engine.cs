@@ -158,13 +158,22 @@ namespace UnityEngine
         private readonly Dictionary<int, object> _properties = new Dictionary<int, object>();
         private readonly HashSet<string> _keywords = new HashSet<string>();
 
+        public Material()
+        {
+        }
+
+        /// <summary>A copy with the source's properties and keywords.</summary>
+        internal Material(Material source)
+        {
+            _properties = new Dictionary<int, object>(source._properties);
+            _keywords = new HashSet<string>(source._keywords);
+        }
+
         public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
         public void SetFloat(int id, float value) => _properties[id] = value;
         public void SetInt(string name, int value) => SetFloat(name, value);
-        public void SetInteger(int id, int value) => _properties[id] = value;
         public void SetColor(int id, Color value) => _properties[id] = value;
         public float GetFloat(string name) => Convert.ToSingle(_properties.GetValueOrDefault(Shader.PropertyToID(name), 0f));
-        public int GetInteger(int id) => Convert.ToInt32(_properties.GetValueOrDefault(id, 0));
         public Color GetColor(int id) => (Color)_properties.GetValueOrDefault(id, default(Color));
         public void EnableKeyword(string keyword) => _keywords.Add(keyword);
         public void DisableKeyword(string keyword) => _keywords.Remove(keyword);
@@ -173,7 +182,12 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
+        private Material _material;
+
         public Material sharedMaterial { get; set; }
+
+        /// <summary>This renderer's own copy of sharedMaterial, made on first use and then shared by it.</summary>
+        public Material material => _material != null && sharedMaterial == _material ? _material : sharedMaterial = _material = new Material(sharedMaterial);
     }
 
     public sealed class Animator : Behaviour

@@ -75,14 +75,14 @@ namespace Text.txt
         {
             if (_shouldInvokeSavedEvent)
             {
-                InvokeSaveEvents();
                 _shouldInvokeSavedEvent = false;
+                InvokeSaveEvents();
             }
 
             if (_shouldInvokeExitedEvent)
             {
-                InvokeExitEvents();
                 _shouldInvokeExitedEvent = false;
+                InvokeExitEvents();
             }
         }
 
@@ -157,7 +157,7 @@ namespace Text.txt
         private Dictionary<string, string> GetVariables(string part)
         {
             // Each line with a colon becomes a lowercase key and value split at the first colon,
-            // so "Speed: 1:2" gives "speed" and "1:2". A repeated key makes Dictionary.Add throw.
+            // so "Speed: 1:2" gives "speed" and "1:2". A repeated key keeps its last value.
             string[] lines = part.Split('\n');
             Dictionary<string, string> returnDictionary = new Dictionary<string, string>();
             foreach (var line in lines)
@@ -165,7 +165,7 @@ namespace Text.txt
                 if (line.Contains(':'))
                 {
                     var split = line.Split(':', 2);
-                    returnDictionary.Add(split[0].Trim().ToLower(), split[1].Trim().ToLower());
+                    returnDictionary[split[0].Trim().ToLower()] = split[1].Trim().ToLower();
                 }
             }
 
@@ -226,8 +226,13 @@ namespace Text.txt
 
             globalTextEvents.InvokeExit(assembledVariables);
 
-            // Unsubscribed so a process that exits later cannot set the flag again.
-            _textProcessWatcher.Exited -= ProcessWatcherOnExited;
+            // Unsubscribed so a process that exits later cannot set the flag again, and closed to
+            // free its handle. A save may already have closed it.
+            if (_textProcessWatcher != null)
+            {
+                _textProcessWatcher.Exited -= ProcessWatcherOnExited;
+                _textProcessWatcher.Close();
+            }
             _textProcessWatcher = null;
         }
 
