@@ -43,7 +43,7 @@ public class ChangeSceneManager : MonoBehaviour
         
         // Rotation and move share one duration and ease, so they arrive together; only the move's
         // completion is awaited.
-        var rotationTween = changeSceneCamera.transform
+        changeSceneCamera.transform
             .DORotateQuaternion(centerPoint.rotation, durationToMidPoint)
             .SetEase(easeToMidPoint).SetAutoKill();
         var moveTween = changeSceneCamera.transform
@@ -73,7 +73,7 @@ public class ChangeSceneManager : MonoBehaviour
         changeSceneCamera.transform.SetPositionAndRotation(nearPlanePoint.position, nearPlanePoint.rotation);
         fitPlaneToCamera.FitPlaneToCameraNear();
         
-        var rotationTween = changeSceneCamera.transform
+        changeSceneCamera.transform
             .DORotateQuaternion(centerPoint.rotation, durationToMidPoint)
             .SetEase(easeToMidPoint).SetAutoKill();
         var moveTween = changeSceneCamera.transform
@@ -87,7 +87,6 @@ public class ChangeSceneManager : MonoBehaviour
         {
             funcOnComplete.Invoke(true);
             screenShoot.MakeBlack();
-            return;
         };
     }
 }

@@ -27,7 +27,7 @@ public class ChoosAnimationhandler : MonoBehaviour
         // instead.
         if (Application.isEditor)
         {
-            var lookTween = mainCamera.DOLookAt(lookAtPoint.position, lookAtDuration).SetEase(lookAtEase).SetAutoKill();
+            mainCamera.DOLookAt(lookAtPoint.position, lookAtDuration).SetEase(lookAtEase).SetAutoKill();
             var moveTween = mainCamera.DOMove(moveToPoint.position, moveToDuration).SetEase(moveToEase).SetAutoKill();
             moveTween.onComplete += () =>
             {
@@ -44,7 +44,7 @@ public class ChoosAnimationhandler : MonoBehaviour
             var asyncScene = SceneManager.LoadSceneAsync(sceneToLoad, LoadSceneMode.Single);
             asyncScene.allowSceneActivation = false;
 
-            var lookTween = mainCamera.DOLookAt(lookAtPoint.position, lookAtDuration).SetEase(lookAtEase).SetAutoKill();
+            mainCamera.DOLookAt(lookAtPoint.position, lookAtDuration).SetEase(lookAtEase).SetAutoKill();
             var moveTween = mainCamera.DOMove(moveToPoint.position, moveToDuration).SetEase(moveToEase).SetAutoKill();
             moveTween.onComplete += () =>
             {

@@ -8,7 +8,7 @@ public class ExitDootMainMenue : ChoosAnimationhandler
 {
     public override void StartAnimation(Transform mainCamera, DOTweenAnimation fadeAnimation)
     {
-        var lookTween = mainCamera.DOLookAt(lookAtPoint.position, lookAtDuration).SetEase(lookAtEase).SetAutoKill();
+        mainCamera.DOLookAt(lookAtPoint.position, lookAtDuration).SetEase(lookAtEase).SetAutoKill();
         var moveTween = mainCamera.DOMove(moveToPoint.position, moveToDuration).SetEase(moveToEase).SetAutoKill();
         
         moveTween.onComplete += () =>

@@ -56,7 +56,7 @@ public class InformationPopUpPref : MonoBehaviour
         // Width is the screen distance and height stays a fixed 5 units.
         line.sizeDelta = new Vector3(relativePositon.magnitude, 5);
         line.transform.rotation = Quaternion.Euler(
-            new Vector3(0, 0, 180 * Mathf.Atan((float)relativePositon.y/relativePositon.x)/Mathf.PI)
+            new Vector3(0, 0, 180 * Mathf.Atan(relativePositon.y/relativePositon.x)/Mathf.PI)
         );
     }
 

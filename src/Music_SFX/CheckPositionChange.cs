@@ -33,8 +33,7 @@ namespace Music_SFX
 
         private void Awake()
         {
-            var transform1 = transform;
-            var position = transform1.position;
+            var position = transform.position;
             
             // Set initial position so that CheckDifference don't change changes.
             // I.e., at the start of the game it will be in the first check defined to have moved, which it has not.
@@ -49,8 +48,7 @@ namespace Music_SFX
 
         private void CheckDifference()
         {
-            var transform1 = transform;
-            var position = transform1.position;
+            var position = transform.position;
 
             // Previous values shift before the new position is read, so each check sees one
             // interval of motion.

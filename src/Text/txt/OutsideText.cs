@@ -183,9 +183,8 @@ namespace Text.txt
 
         private void PrepareFileWatcher()
         {
-            string txtFilePath = _path;
-            string directory = Path.GetDirectoryName(txtFilePath);
-            string file = Path.GetFileName(txtFilePath);
+            string directory = Path.GetDirectoryName(_path);
+            string file = Path.GetFileName(_path);
 
             _textFileWatcher?.Dispose();
 
