@@ -1,7 +1,5 @@
-using System;
 using PuzzleElements.Terminal_;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 /// <summary>
 /// Terminal that opens each assigned delete directory when the player interacts with it.

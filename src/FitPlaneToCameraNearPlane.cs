@@ -1,5 +1,3 @@
-using System.Security.Cryptography;
-using Music_SFX;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using TubeTV;
 using UnityEngine;
-using Random = UnityEngine.Random;
 
 /// <summary>
 /// Switches between menu mode and in-game mode, and starts scene transitions at most once.

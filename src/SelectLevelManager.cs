@@ -1,9 +1,6 @@
-using System;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using Random = UnityEngine.Random;
 
 /// <summary>
 /// Shows the name under the cursor and starts a level's flight when it is clicked.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Random = System.Random;
 
 /// <summary>
 /// Turns a shadow area's child object and its box collider on or off together.

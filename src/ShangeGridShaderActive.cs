@@ -1,4 +1,3 @@
-using Music_SFX;
 using UnityEngine;
 
 public class ShangeGridShaderActive : MonoBehaviour

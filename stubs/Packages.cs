@@ -1,6 +1,5 @@
-// Stand-in for the small outside packages the scripts name: TextMesh Pro's text components, Visual
-// Scripting's IsUnityNull and UnityEngine.Serialization's FormerlySerializedAs.
-using System;
+// Stand-in for the small outside packages the scripts name: TextMesh Pro's text components and Visual
+// Scripting's IsUnityNull.
 using UnityEngine;
 
 namespace TMPro
@@ -24,14 +23,5 @@ namespace Unity.VisualScripting
     {
         /// <summary>True for null and for a destroyed Unity object.</summary>
         public static bool IsUnityNull(this object obj) => obj == null || (obj is UnityEngine.Object o && o == null);
-    }
-}
-
-namespace UnityEngine.Serialization
-{
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class FormerlySerializedAsAttribute : Attribute
-    {
-        public FormerlySerializedAsAttribute(string oldName) { }
     }
 }

@@ -1,4 +1,3 @@
-using FMOD.Studio;
 using UnityEngine;
 using UnityEngine.Events;
 

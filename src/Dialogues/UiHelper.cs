@@ -1,7 +1,3 @@
-using DG.Tweening;
-using TMPro;
-using UnityEngine;
-
 public enum TextErrorCode {NumberPartsNotCorrect, NotEveryTextPartHasAnIdentifier }
 
 namespace Dialogues

@@ -1,7 +1,6 @@
 using Music_SFX;
 using Text.txt;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 namespace PuzzleElements.Terminal_
 {

@@ -1,5 +1,4 @@
 using System.Collections;
-using PuzzleElements.Terminal_;
 using UnityEngine;
 using UnityEngine.Events;
 
