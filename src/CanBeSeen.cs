@@ -17,7 +17,7 @@ public class CanBeSeen : MonoBehaviour
     }
 
 
-    public void ResetIfCanBeSeen(bool a)
+    public void ResetIfCanBeSeen(bool seen)
     {
         if(canBeSeen)
             eyefade.FadeToEye();    

@@ -33,7 +33,7 @@ public class CharMovement2 : MonoBehaviour
     private void Update()
     {
         _grounded = _groundCheck.OnGround;
-        MyInput();
+        ReadInput();
         SpeedControl();
         if (_grounded)
         {
@@ -50,7 +50,7 @@ public class CharMovement2 : MonoBehaviour
         MovePlayer();
     }
 
-    private void MyInput()
+    private void ReadInput()
     {
         _horizontalInput = Input.GetAxisRaw("Horizontal");
 

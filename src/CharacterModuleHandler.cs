@@ -31,9 +31,9 @@ public class CharacterModuleHandler : MonoBehaviour
     /// <summary>
     /// Has the OnSlot shape, so a module slot can hand its modules on.
     /// </summary>
-    public void SlotModules(bool slotted, Module[] val)
+    public void SlotModules(bool slotted, Module[] modules)
     {
-        foreach (var module in val)
+        foreach (var module in modules)
         {
             if (slotted)
             {

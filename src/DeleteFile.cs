@@ -14,7 +14,7 @@ public class DeleteFile : MonoBehaviour
     [SerializeField] protected string fileName = "simulation.exe";
     [SerializeField] private UnityEvent targetFileDeleted = new ();
 
-    private FileSystemWatcher _textFileWatcher;
+    private FileSystemWatcher _fileWatcher;
     private string _path;
     private bool _check;
     [ContextMenu("TestOpenDir")]
@@ -22,7 +22,7 @@ public class DeleteFile : MonoBehaviour
     {
         // Clears the previous run's folder before recreating it; the old watcher goes first so
         // this clearing raises nothing.
-        _textFileWatcher?.Dispose();
+        _fileWatcher?.Dispose();
         DeleteDir();
         _path = CreateFile();
         PrepareFileWatcher();
@@ -70,23 +70,23 @@ public class DeleteFile : MonoBehaviour
         string dirPath = Path.GetDirectoryName(_path);
         string fileName = Path.GetFileName(_path);
         
-        _textFileWatcher?.Dispose();
+        _fileWatcher?.Dispose();
 
-        _textFileWatcher = new FileSystemWatcher
+        _fileWatcher = new FileSystemWatcher
         {
             Path = dirPath,
             Filter = fileName
         };
         
-        _textFileWatcher.Deleted += TextFileWatcherOnDeleted;
-        _textFileWatcher.EnableRaisingEvents = true;
+        _fileWatcher.Deleted += FileWatcherOnDeleted;
+        _fileWatcher.EnableRaisingEvents = true;
     }
 
     /// <summary>
     /// Watcher events arrive on a worker thread, so this only sets a flag and Update raises the
     /// UnityEvent on the main thread.
     /// </summary>
-    private void TextFileWatcherOnDeleted(object sender, FileSystemEventArgs e)
+    private void FileWatcherOnDeleted(object sender, FileSystemEventArgs e)
     {
         _check = true;
 
@@ -95,7 +95,7 @@ public class DeleteFile : MonoBehaviour
 
     private void OnDestroy()
     {
-        _textFileWatcher?.Dispose();
+        _fileWatcher?.Dispose();
     }
 
     public void TestTesst()

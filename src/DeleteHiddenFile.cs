@@ -14,7 +14,7 @@ public class DeleteHiddenFile : MonoBehaviour
     [SerializeField] private string fileName = "simulation.exe";
     [SerializeField] private UnityEvent targetFileDeleted = new ();
 
-    private FileSystemWatcher _textFileWatcher;
+    private FileSystemWatcher _fileWatcher;
     private string _path;
     private string _pathToOpen;
     private bool _check;
@@ -22,7 +22,7 @@ public class DeleteHiddenFile : MonoBehaviour
     public void OpenDir()
     {
         // Disposed first so clearing the previous folder raises nothing.
-        _textFileWatcher?.Dispose();
+        _fileWatcher?.Dispose();
         DeleteDir();
         _path = CreateFile();
         PrepareFileWatcher();
@@ -112,23 +112,23 @@ public class DeleteHiddenFile : MonoBehaviour
         string dirPath = Path.GetDirectoryName(_path);
         string fileName = Path.GetFileName(_path);
         
-        _textFileWatcher?.Dispose();
+        _fileWatcher?.Dispose();
 
-        _textFileWatcher = new FileSystemWatcher
+        _fileWatcher = new FileSystemWatcher
         {
             Path = dirPath,
             Filter = fileName
         };
         
-        _textFileWatcher.Deleted += TextFileWatcherOnDeleted;
-        _textFileWatcher.EnableRaisingEvents = true;
+        _fileWatcher.Deleted += FileWatcherOnDeleted;
+        _fileWatcher.EnableRaisingEvents = true;
     }
 
     /// <summary>
     /// Raised on a worker thread. Only the flag is set here, and Update forwards it on the main
     /// thread.
     /// </summary>
-    private void TextFileWatcherOnDeleted(object sender, FileSystemEventArgs e)
+    private void FileWatcherOnDeleted(object sender, FileSystemEventArgs e)
     {
         _check = true;
 
@@ -137,7 +137,7 @@ public class DeleteHiddenFile : MonoBehaviour
 
     private void OnDestroy()
     {
-        _textFileWatcher?.Dispose();
+        _fileWatcher?.Dispose();
     }
 
     public void TestTesst()

@@ -25,9 +25,9 @@ public class DetectionWall : MonoBehaviour
         TriggerEventSeen(true);
     }
     
-    public void TriggerEventSeen(bool boolean)
+    public void TriggerEventSeen(bool seen)
     {
-        OnIsSeen?.Invoke(boolean);
+        OnIsSeen?.Invoke(seen);
     }
 
     /// <summary>

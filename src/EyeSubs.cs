@@ -15,7 +15,7 @@ public class EyeSubs : MonoBehaviour
     [SerializeField] public GameObject lookAt;
     protected bool _canSee = false;
     protected bool _idleRound = false;
-    Quaternion baseTrans;
+    Quaternion baseRotation;
     public CanBeSeen cbs;
     public bool flipForwardVector;
     void Awake()
@@ -25,7 +25,7 @@ public class EyeSubs : MonoBehaviour
             {
                 det.OnIsSeen.AddListener(Look);
             }
-        baseTrans = transform.rotation;
+        baseRotation = transform.rotation;
         // Forward is captured once, so the view cone stays fixed to the starting direction even as
         // the eye turns.
         forwardVector = transform.forward;
@@ -49,7 +49,7 @@ public class EyeSubs : MonoBehaviour
        {
           // Each unseen report starts its own timer; a timer checks _canSee at the end and settles
           // the idle state.
-          StartCoroutine(WAiter());
+          StartCoroutine(WaitUntilReset());
        }
     }
 
@@ -73,14 +73,14 @@ public class EyeSubs : MonoBehaviour
        else if (_idleRound)
         {
             // The lerp eases in by a fraction of the rest of the turn each frame.
-            if (Quaternion.Angle(baseTrans, transform.rotation) >=0.1f)
+            if (Quaternion.Angle(baseRotation, transform.rotation) >=0.1f)
             {
-                transform.rotation = Quaternion.Lerp(transform.rotation, baseTrans, Time.deltaTime*2);
+                transform.rotation = Quaternion.Lerp(transform.rotation, baseRotation, Time.deltaTime*2);
             }           
         }
     }
 
-    IEnumerator WAiter()
+    IEnumerator WaitUntilReset()
     {
         yield return new WaitForSeconds(timeUntilReset);
         if (_canSee)

@@ -13,8 +13,8 @@ public class FitPlaneToCameraNearPlane : MonoBehaviour
         float depth = Vector3.Distance(gameObject.transform.position, camera.transform.position);
         // Full frustum height at depth, divided by 10 because a default Unity plane is 10 units
         // wide. Example: FOV 60, depth 10 gives about 1.15.
-        float halfHeight = 2.0f*Mathf.Tan(0.5f * camera.fieldOfView * Mathf.Deg2Rad) * depth / 10f;
-        float halfWidth = halfHeight * camera.aspect;
-        gameObject.transform.localScale = new Vector3(halfWidth, 1f, halfHeight);
+        float heightScale = 2.0f*Mathf.Tan(0.5f * camera.fieldOfView * Mathf.Deg2Rad) * depth / 10f;
+        float widthScale = heightScale * camera.aspect;
+        gameObject.transform.localScale = new Vector3(widthScale, 1f, heightScale);
     }
 }

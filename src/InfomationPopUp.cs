@@ -16,15 +16,15 @@ public class InfomationPopUp : MonoBehaviour
     {
         if (!other.CompareTag("Player")) return;
 
-        Vector3 worldPos = Camera.main.WorldToScreenPoint(popupTra.position);
+        Vector3 screenPos = Camera.main.WorldToScreenPoint(popupTra.position);
         // Screen z holds the depth from the camera; zeroing it keeps the pop-up on the canvas
         // plane.
-        worldPos.z = 0;
+        screenPos.z = 0;
         // A previous pop-up is removed first, so each trigger owns at most one.
         if ( _currentUI != null)
             Destroy(_currentUI.gameObject);
 
-        _currentUI = Instantiate(uiPref, worldPos, Quaternion.identity, canvas.transform);
+        _currentUI = Instantiate(uiPref, screenPos, Quaternion.identity, canvas.transform);
         _currentUI.Init(textToDisplay, transform);
     }
 

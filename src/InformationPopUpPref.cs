@@ -63,10 +63,10 @@ public class InformationPopUpPref : MonoBehaviour
     private void TryFlip()
     {
         Vector3 lineStartPositon = Camera.main.WorldToScreenPoint(_lineStartTra.position);
-        Vector3 windDir = (transform.position - lineStartPositon).normalized;
+        Vector3 offsetDir = (transform.position - lineStartPositon).normalized;
         // Flips whenever the panel's x scale sign points the same way as its offset from the
         // anchor, keeping it mirrored relative to that side.
-        if (( windDir.normalized.x > 0 && transform.localScale.x > 0) || ( windDir.normalized.x < 0 && transform.localScale.x < 0 ))
+        if (( offsetDir.normalized.x > 0 && transform.localScale.x > 0) || ( offsetDir.normalized.x < 0 && transform.localScale.x < 0 ))
         {
             Flip();
         }

@@ -64,7 +64,7 @@ public class NewCharacterController : MonoBehaviour
     
     private RobotAnimationHandler _animationHandler;
     
-    private bool _prefGrounded;
+    private bool _prevGrounded;
     
     #region Properties
     public bool JumpProp
@@ -102,7 +102,7 @@ public class NewCharacterController : MonoBehaviour
         _animationHandler = GetComponentInChildren<RobotAnimationHandler>();
         
         _readyToJump = true;
-        _prefGrounded = true;
+        _prevGrounded = true;
 
         // Starts at full push force. PushBox also resets this value to 1.
         pushBoxSlowFactor = 1f;
@@ -111,9 +111,9 @@ public class NewCharacterController : MonoBehaviour
     private void Update()
     {
         _animationHandler.SetIsInAir(!grounded);
-        // Plays the land sound on the first frame grounded after being airborne. _prefGrounded is
+        // Plays the land sound on the first frame grounded after being airborne. _prevGrounded is
         // updated in LateUpdate so this comparison sees the previous frame.
-        if (grounded && !_prefGrounded)
+        if (grounded && !_prevGrounded)
         {
             GetComponentInChildren<PlayerSounds>().PlayLandSFX();
             SoundManager.Instance.PlayLandSFX(transform.position);
@@ -156,7 +156,7 @@ public class NewCharacterController : MonoBehaviour
 
     private void LateUpdate()
     {
-        _prefGrounded = grounded;
+        _prevGrounded = grounded;
     }
 
     private void FixedUpdate()
@@ -279,10 +279,10 @@ public class NewCharacterController : MonoBehaviour
     {
         if (_moveDirection == Vector3.zero) return; 
         
-        Quaternion oldTargetRot = Quaternion.LookRotation(_moveDirection, Vector3.up);
+        Quaternion targetRot = Quaternion.LookRotation(_moveDirection, Vector3.up);
         
         // rotationSpeed is scaled by 100 degrees per second.
         robotMesh.transform.rotation =
-            Quaternion.RotateTowards(robotMesh.transform.rotation, oldTargetRot, rotationSpeed * 100 * Time.deltaTime);
+            Quaternion.RotateTowards(robotMesh.transform.rotation, targetRot, rotationSpeed * 100 * Time.deltaTime);
     }
 }

@@ -79,9 +79,9 @@ public class VisionRays : MonoBehaviour
         }
 
         bool canBeSeen = false;
-        foreach (var t in _rayCanSee)
+        foreach (var rayCanSee in _rayCanSee)
         {
-            if (t) {
+            if (rayCanSee) {
                 canBeSeen = true;
             }
         }

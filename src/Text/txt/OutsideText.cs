@@ -287,11 +287,11 @@ namespace Text.txt
             // keys.
             var dictionaryKeys = GetVariablesFromParts()[0].Keys.ToArray();
 
-            foreach (var dictionaryKey1 in part.KeysAtStart)
+            foreach (var startKey in part.KeysAtStart)
             {
-                foreach (var dictionaryKey2 in dictionaryKeys)
+                foreach (var key in dictionaryKeys)
                 {
-                    if (dictionaryKey1 == dictionaryKey2) return true;
+                    if (startKey == key) return true;
                 }
             }
 
